@@ -1,0 +1,6 @@
+namespace JalmeNo {
+    
+    
+    public partial class App : System.Windows.Application {
+    }
+}

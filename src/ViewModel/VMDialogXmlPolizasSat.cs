@@ -1,0 +1,75 @@
+namespace JalmeNo.ViewModel
+{
+    using Controller;
+    using global::Model.Entities;
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Linq;
+
+    /// <summary>
+    /// Collects the parameters for exporting the period's entries as the tax authority's XML file.
+    /// </summary>
+    public class VMDialogXmlPolizasSat
+    {
+        private CatalogosController controller;
+        private DateTime periodoSeleccionado;
+
+        public VMDialogXmlPolizasSat(DateTime periodoSeleccionado)
+        {
+            controller = CatalogosController.getInstance();
+            this.periodoSeleccionado = periodoSeleccionado;
+            init();
+            setPathSaveFile();
+        }
+
+        private void init()
+        {
+            TiposSolicitud = controller.getTiposEnvioPoliza().ToList();
+        }
+
+        private void setPathSaveFile()
+        {
+            string desktopFolder = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+            string rfc = Session.EmpresaSeleccionada?.Rfc??"";
+
+            // Name is RFC, request type, two-digit month and "CT", e.g. month 3 gives
+            // "...03CT.xml". TipoSolicitud is unset while the constructor runs, so the type part
+            // comes from the default value.
+            string fileName = $"{rfc}{TipoSolicitud?.Tipo ?? default(TipoSolicitudEnvioPoliza)}{periodoSeleccionado.Month.ToString("0#")}CT.xml";
+
+            PathFileName = Path.Combine(desktopFolder, fileName);
+        }
+
+        public bool isValid(out string error)
+        {
+            bool result = true;
+            error = "";
+            return result;
+        }
+
+        public ParametrosReportePolizas getParametros()
+        {
+            ParametrosReportePolizas parametros = new ParametrosReportePolizas();
+            // Format "0#" pads months below 10 with a leading zero.
+            parametros.Month = periodoSeleccionado.Month.ToString("0#");
+            parametros.Year = periodoSeleccionado.Year;
+            parametros.PathFileName = PathFileName;
+            // Throws if no request type was chosen, since TipoSolicitud is read without a null
+            // check.
+            parametros.TipoSolicitudEnvio = TipoSolicitud.Tipo;
+            parametros.ClaveTipoSolicitudEnvio = TipoSolicitud.Clave;
+            parametros.Tramite = Tramite;
+
+            return parametros;
+        }
+
+        public ItemTipoSolicitudEnvioPoliza TipoSolicitud { get; set; }
+
+        public List<ItemTipoSolicitudEnvioPoliza> TiposSolicitud { get; set; }
+
+        public string Tramite { get; set; }
+
+        public string PathFileName { get; set; }
+    }
+}
