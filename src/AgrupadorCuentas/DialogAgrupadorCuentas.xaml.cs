@@ -9,7 +9,7 @@ namespace JalmeNo.AgrupadorCuentas
     /// </summary>
     public partial class DialogAgrupadorCuentas : Window
     {
-        VMAgrupadoCuentas viewModel;
+        VMDialogAgrupadorCuentas viewModel;
         public DialogAgrupadorCuentas()
         {
             InitializeComponent();
@@ -20,8 +20,18 @@ namespace JalmeNo.AgrupadorCuentas
 
         private void DialogAgrupadorCuentas_Loaded(object sender, RoutedEventArgs e)
         {
-            viewModel = new VMAgrupadoCuentas();
+            viewModel = new VMDialogAgrupadorCuentas();
             DataContext = viewModel;
+        }
+
+        private void btnAgregar_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.addSelectedAccountQB();
+        }
+
+        private void btnQuitar_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.removeSelectedAccountAgrupadas();
         }
     }
 }

@@ -1,4 +1,5 @@
 using MaterialDesignThemes.Wpf;
+using System;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
@@ -44,6 +45,20 @@ namespace JalmeNo.Dialogs
         {
             DteSelectedMonth.DataContext = DteSelectedMonth.DisplayDate;
             DialogHost.CloseDialogCommand.Execute(null, null);
+        }
+
+        /// <summary>
+        /// Shows the picker through the dialog host and hands the accepted month to seleccionado;
+        /// a cancelled picker hands nothing.
+        /// </summary>
+        public static void show(Action<DateTime> seleccionado)
+        {
+            var picker = new MonthPicker();
+            DialogHost.Show(picker, (s, e) =>
+            {
+                if (picker.DteSelectedMonth.DataContext is DateTime fecha)
+                    seleccionado(fecha);
+            });
         }
 
        

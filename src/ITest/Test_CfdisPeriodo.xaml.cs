@@ -1,6 +1,5 @@
 using JalmeNo.Polizas;
 using Model.Helpers;
-using Model.Util;
 using System;
 using System.Windows;
 using System.Windows.Controls;

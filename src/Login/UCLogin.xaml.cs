@@ -1,4 +1,3 @@
-using JalmeNo.Login.Usuarios;
 using JalmeNo.ViewModel;
 using Model;
 using Model.Entities;

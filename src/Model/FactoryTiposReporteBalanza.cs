@@ -12,8 +12,8 @@ namespace JalmeNo.Model
         public static List<ItemTipoReporteBalanza> getTipos ()
         {
             List<ItemTipoReporteBalanza> lst = new List<ItemTipoReporteBalanza>();
-            lst.Add(new ItemTipoReporteBalanza("Balanza de comprobación", TipoReporteBalanza.Balanza));
-            lst.Add(new ItemTipoReporteBalanza("Reporte de saldos", TipoReporteBalanza.Saldos));
+            lst.Add(new ItemTipoReporteBalanza("Balanza de comprobación", TipoReporteBalanza.BalanzaComprobacion));
+            lst.Add(new ItemTipoReporteBalanza("Reporte de saldos", TipoReporteBalanza.ReporteSaldos));
 
             return lst;
         }

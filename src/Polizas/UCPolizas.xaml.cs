@@ -48,7 +48,10 @@ namespace JalmeNo.Polizas
         #endregion
 
         #region interfaz
-
+        private void btnFecha_Click(object sender, RoutedEventArgs e)
+        {
+            Dialogs.MonthPicker.show(fecha => viewModel.Fecha = fecha);
+        }
 
         private void btnSAT_Click (object sender, RoutedEventArgs e)
         {
@@ -59,20 +62,7 @@ namespace JalmeNo.Polizas
             // false or null (closed) skips generation.
             if (dialog.ShowDialog() == true)
             {
-                if (viewModel.generarReporteXml(dialog.Parametros))
-                {
-                    var x = MessageBox.Show("Reporte generado con éxito. ¿Desea abrirlo?", "Galteto", MessageBoxButton.YesNo, MessageBoxImage.Information);
-                    if(x == MessageBoxResult.Yes)
-                    {
-                        // Process.Start on a file path opens the report with whatever program the
-                        // shell associates with its extension.
-                        Process.Start(dialog.Parametros.PathFileName);
-                    }
-                }
-                else
-                {
-                    MessageBox.Show("Error al generar reporte", "Galteto", MessageBoxButton.OK, MessageBoxImage.Warning);
-                }
+                Dialogs.MensajesReporteSat.mostrar(viewModel.generarReporteXml(dialog.Parametros), dialog.Parametros.PathFileName);
             }
         }
         #endregion

@@ -195,7 +195,7 @@ namespace JalmeNo.ViewModel
             parameters.From = global::Model.Helpers.MyHelpers.startMonth(Fecha);
             parameters.To = global::Model.Helpers.MyHelpers.endMonth(Fecha);
             parameters.MostrarCuentasEnCero = vmSelectorNiveles.MostrarCuentasEnCero;
-            parameters.IsTipoReporteBalanza = vmSelectorNiveles.TipoReporteBalanzaSeleccionado.TipoReporte.Equals(TipoReporteBalanza.Original);
+            parameters.IsTipoReporteBalanza = vmSelectorNiveles.TipoReporteBalanzaSeleccionado.TipoReporte.Equals(TipoReporteBalanza.BalanzaComprobacion);
             // int.Parse throws on a non-numeric Level, so every row must carry a numeric level
             // when LevelAll is off.
             parameters.Balanza = vmSelectorNiveles.LevelAll ? Balanza.ToList() : Balanza.Where(b => int.Parse(b.Level) <= lv).ToList();

@@ -8,6 +8,8 @@ using System.Windows.Input;
 
 namespace JalmeNo.ViewModel
 {
+    using Empresa = global::Model.Entities.Empresa;
+
     /// <summary>
     /// Company edit dialog: a null company means create, otherwise update. The mode is fixed in the
     /// constructor.

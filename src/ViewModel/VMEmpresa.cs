@@ -6,6 +6,8 @@ using System.Linq;
 
 namespace JalmeNo.ViewModel
 {
+    using Empresa = global::Model.Entities.Empresa;
+
     /// <summary>
     /// View model for the company list. The list is loaded once on construction and can be reloaded
     /// through initEmpresas.
@@ -25,9 +27,9 @@ namespace JalmeNo.ViewModel
 
         public void initEmpresas()
         {
-            // A new collection replaces the old one without notifying, so a bound view keeps
-            // showing the previous instance.
-            Empresas = new ObservableCollection<Empresa>();
+            // The bound collection is refilled in place, so the view shows a company just added.
+            Empresas = Empresas ?? new ObservableCollection<Empresa>();
+            Empresas.Clear();
             List<Empresa> empresas = controller.getAll().ToList();
 
             empresas.ForEach(r => Empresas.Add(r));
