@@ -128,8 +128,10 @@ namespace JalmeNo.ViewModel
                     var cagrupada = controller.addCuentaAgrupada(CuentaSATSeleccionada, CuentaQBSeleccionada);
                     if (cagrupada != null)
                     {
-                        // Only the visible collection is updated; the cached grouped list is not,
-                        // so a new link disappears when the SAT selection changes.
+                        // The cached lists follow the shown ones, so the link stays when the SAT
+                        // selection changes.
+                        cacheCuentasAgrupadas.Add(cagrupada);
+                        cacheCuentasQB.Remove(CuentaQBSeleccionada);
                         CuentasAgrupadas.Insert(0, cagrupada);
                         CuentasQB.Remove(CuentaQBSeleccionada);
                     }
@@ -152,6 +154,8 @@ namespace JalmeNo.ViewModel
                     var cuentaQB = controller.removeCuentaAgrupada(CuentaAgrupadaSeleccionada);
                     if (cuentaQB != null)
                     {
+                        cacheCuentasAgrupadas.Remove(CuentaAgrupadaSeleccionada);
+                        cacheCuentasQB.Add(cuentaQB);
                         CuentasAgrupadas.Remove(CuentaAgrupadaSeleccionada);
                         CuentasQB.Add(cuentaQB);
                         success = true;
