@@ -46,6 +46,12 @@ namespace JalmeNo.Polizas
                 // list, and the list reports selection changes back here.
                 viewModel.MarkAsSelected = new Action<Cfdi>(vm.markAsSelected);
                 vm.SelectionChanged = new Action<VMCfdiPeriodo>(viewModel.SelectionChanged);
+                // Moving to another póliza clears the marks and checks left by the one before.
+                viewModel.PropertyChanged += (s, args) =>
+                {
+                    if (args.PropertyName == nameof(viewModel.Poliza))
+                        vm.VMCfdis.ToList().ForEach(c => { c.HasRelacion = false; c.IsSelected = false; });
+                };
 
                 // Prepares using the first entry; with an empty list FirstOrDefault passes null.
                 viewModel.prepare(polizas.FirstOrDefault());
