@@ -16,6 +16,7 @@ namespace JalmeNo.Dialogs
             InitializeComponent();  
             // Matches the calendar's month names to the user's UI culture.
             DteSelectedMonth.Language = System.Windows.Markup.XmlLanguage.GetLanguage(CultureInfo.CurrentUICulture.Name);
+            DteSelectedMonth.DisplayMode = CalendarMode.Year;
         }
 
         /// <summary>

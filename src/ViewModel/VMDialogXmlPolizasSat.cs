@@ -26,6 +26,8 @@ namespace JalmeNo.ViewModel
         private void init()
         {
             TiposSolicitud = controller.getTiposEnvioPoliza().ToList();
+            // The first type is preselected, as the other SAT dialogs preselect their month.
+            TipoSolicitud = TiposSolicitud.FirstOrDefault();
         }
 
         private void setPathSaveFile()
@@ -34,8 +36,7 @@ namespace JalmeNo.ViewModel
             string rfc = Session.EmpresaSeleccionada?.Rfc??"";
 
             // Name is RFC, request type, two-digit month and "CT", e.g. month 3 gives
-            // "...03CT.xml". TipoSolicitud is unset while the constructor runs, so the type part
-            // comes from the default value.
+            // "...03CT.xml". The type part is the preselected type's.
             string fileName = $"{rfc}{TipoSolicitud?.Tipo ?? default(TipoSolicitudEnvioPoliza)}{periodoSeleccionado.Month.ToString("0#")}CT.xml";
 
             PathFileName = Path.Combine(desktopFolder, fileName);
