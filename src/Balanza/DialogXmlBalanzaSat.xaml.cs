@@ -1,3 +1,4 @@
+using JalmeNo.Dialogs;
 using JalmeNo.ViewModel;
 using Model.Entities;
 using System;
@@ -29,16 +30,7 @@ namespace JalmeNo.Balanza
 
         private void btnSelectedSaveFile_Click(object sender, RoutedEventArgs e)
         {
-            Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
-            dlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyComputer);
-            dlg.FileName = viewModel.PathFileName;
-            dlg.Title = "Guardar XML Balanza";
-            dlg.Filter = "XML (*.xml)|*.xml";
-
-            if (dlg.ShowDialog() == true)
-            {
-                viewModel.PathFileName = dlg.FileName;
-            }
+            viewModel.PathFileName = ArchivosSat.elegirArchivo(viewModel.PathFileName, "Guardar XML Balanza");
         }
 
         private void btnReporteXml_Click(object sender, RoutedEventArgs e)

@@ -46,7 +46,7 @@ namespace JalmeNo.Balanza
 
             if (dialog.ShowDialog() == true)
             {
-                MensajesReporteSat.mostrar(viewModel.generarReporteXml(dialog.Parametros), dialog.Parametros.PathFileName);
+                ArchivosSat.mostrarResultado(viewModel.generarReporteXml(dialog.Parametros), dialog.Parametros.PathFileName);
             }
         }
     }

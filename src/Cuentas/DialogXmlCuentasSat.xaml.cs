@@ -1,3 +1,4 @@
+using JalmeNo.Dialogs;
 using JalmeNo.ViewModel;
 using Model.Entities;
 using System;
@@ -28,16 +29,7 @@ namespace JalmeNo.Cuentas
 
         private void btnSelectedSaveFile_Click(object sender, RoutedEventArgs e)
         {
-            Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
-            dlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyComputer);
-            dlg.FileName = viewModel.PathFileName;
-            dlg.Title = "Guardar XML Cuentas";
-            dlg.Filter = "XML (*.xml)|*.xml";
-
-            if (dlg.ShowDialog() == true)
-            {
-                viewModel.PathFileName = dlg.FileName;
-            }
+            viewModel.PathFileName = ArchivosSat.elegirArchivo(viewModel.PathFileName, "Guardar XML Cuentas");
         }
 
         private void btnReporteXml_Click(object sender, RoutedEventArgs e)

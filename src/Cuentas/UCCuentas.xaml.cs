@@ -54,7 +54,7 @@ namespace JalmeNo.Cuentas
 
             if (dialog.ShowDialog() == true)
             {
-                MensajesReporteSat.mostrar(viewModel.generarReporteXml(dialog.Parametros), dialog.Parametros.PathFileName);
+                ArchivosSat.mostrarResultado(viewModel.generarReporteXml(dialog.Parametros), dialog.Parametros.PathFileName);
             }
         }
     }

@@ -47,20 +47,7 @@ namespace JalmeNo.Polizas
 
         private void btnSelectedSaveFile_Click(object sender, RoutedEventArgs e)
         {
-            Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
-            // MyComputer has no file-system path, so this gives an empty string and the dialog
-            // picks its own default folder.
-            dlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyComputer);
-            dlg.FileName = viewModel.PathFileName;
-            dlg.Title = "Guardar XML Cuentas";
-            dlg.Filter = "XML (*.xml)|*.xml";
-
-            // ShowDialog returns a nullable bool, and only an explicit true means the user picked
-            // a file. Cancel leaves the previous path untouched.
-            if (dlg.ShowDialog() == true)
-            {
-                viewModel.PathFileName = dlg.FileName;
-            }
+            viewModel.PathFileName = Dialogs.ArchivosSat.elegirArchivo(viewModel.PathFileName, "Guardar XML Cuentas");
         }
 
         private void btnReporteXml_Click(object sender, RoutedEventArgs e)

@@ -62,7 +62,7 @@ namespace JalmeNo.Polizas
             // false or null (closed) skips generation.
             if (dialog.ShowDialog() == true)
             {
-                Dialogs.MensajesReporteSat.mostrar(viewModel.generarReporteXml(dialog.Parametros), dialog.Parametros.PathFileName);
+                Dialogs.ArchivosSat.mostrarResultado(viewModel.generarReporteXml(dialog.Parametros), dialog.Parametros.PathFileName);
             }
         }
         #endregion
