@@ -24,11 +24,12 @@ namespace Model.Helpers
         }
 
         /// <summary>
-        /// An amount as the SAT files and the database keep it, e.g. "1234.50".
+        /// An amount as the SAT files and the database keep it, e.g. "1234.50"; adding 0.0 turns a
+        /// negative zero into "0.00".
         /// </summary>
         public static string monto(double valor)
         {
-            return valor.ToString("0.00", CultureInfo.InvariantCulture);
+            return (Math.Round(valor, 2) + 0.0).ToString("0.00", CultureInfo.InvariantCulture);
         }
     }
 }

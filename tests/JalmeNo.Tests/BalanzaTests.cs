@@ -42,6 +42,7 @@ namespace JalmeNo.Tests
             Assert.Equal(new[] { "0.00", "500.00", "0.00", "500.00" }, montos(balanza, "1020-01-01"));
             Assert.Equal(new[] { "1000.00", "0.00", "500.00", "1500.00" }, montos(balanza, "4010"));
             Assert.Equal(new[] { "0.00", "250.00", "0.00", "250.00" }, montos(balanza, "6010"));
+            Assert.Equal(new[] { "0.00", "0.00", "0.00", "0.00" }, montos(balanza, "2010"));
             var fondo = balanza.Single(b => b.AccountNumber == "1020-01-01");
             Assert.Equal(("3", "D", "Bancos:Caja chica:Fondo"), (fondo.Level, fondo.Naturaleza, fondo.Nombre));
             Assert.True(controller.existBalanza(febrero()));
