@@ -31,8 +31,8 @@ namespace JalmeNo.ViewModel
         }
 
         /// <summary>
-        /// Tipo "1" puts the company as destination and the customer/vendor as origin; "2" swaps
-        /// them. Any other value leaves all four bank fields null.
+        /// Tipo "1" puts the company as destination and the customer/vendor as origin; any other
+        /// Tipo swaps them.
         /// </summary>
         private void setDatosBanco()
         {
@@ -48,8 +48,7 @@ namespace JalmeNo.ViewModel
                 BancoOrigen = csList?.Banco;
                 CuentaOrigen = csList?.Cuenta;
             }
-
-            if (poliza.Tipo.Equals("2")) {
+            else {
                 BancoOrigen = empresa?.Banco;
                 CuentaOrigen = empresa?.Cuenta;
 

@@ -109,6 +109,11 @@ namespace JalmeNo.Tests
             var dialogo = new VMDialogDatosPoliza(poliza("T2"));
             Assert.Equal((true, false, false, "CompNalOtr"), (dialogo.HasTransferencia, dialogo.HasCheque, dialogo.HasOtroMetodoPago, dialogo.TipoComprobante.Clave));
             Assert.Equal(("012", "111", "002", "222"), (dialogo.BancoOrigen, dialogo.CuentaOrigen, dialogo.BancoDestino, dialogo.CuentaDestino));
+            // A Diario póliza pays from the company's own account, as an Egreso does, and keeps it.
+            var diario = new VMDialogDatosPoliza(poliza("T4"));
+            Assert.Equal(("002", "222"), (diario.BancoOrigen, diario.CuentaOrigen));
+            diario.HasOtroMetodoPago = true;
+            diario.SaveCommand.Execute(null);
             var empresa = EmpresaController.getInstance().getAll().Single(e => e.Rfc == Rfc);
             Assert.Equal(("002", "222"), (empresa.Banco, empresa.Cuenta));
             Assert.Null(DatosPolizaController.getInstane().getPolizaTransaccion(poliza("T3"), Rfc));
