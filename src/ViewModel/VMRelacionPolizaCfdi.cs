@@ -62,9 +62,8 @@ namespace JalmeNo.ViewModel
                     ?.ToList()
                     ?.ForEach(cfdiRelacionado => MarkAsSelected?.Invoke(cfdiRelacionado.Cfdi));
 
-                // The totals changed without going through UpdateLabelsSeleccionados, so the
-                // combined total is raised here.
-                RaisePropertyChanged()?.Invoke(new PropertyChangedEventArgs("NuevoMontoTotal"));
+                // The totals and the selection changed, so every label of the new entry is raised.
+                UpdateLabelsSeleccionados();
             }
         }
 
