@@ -4,13 +4,14 @@ namespace JalmeNo.ViewModel
     using global::Model.Entities;
     using System;
     using System.Collections.Generic;
+    using System.ComponentModel;
     using System.IO;
     using System.Linq;
 
     /// <summary>
     /// Collects the parameters for exporting the period's entries as the tax authority's XML file.
     /// </summary>
-    public class VMDialogXmlPolizasSat
+    public class VMDialogXmlPolizasSat : INotifyPropertyChanged
     {
         private CatalogosController controller;
         private DateTime periodoSeleccionado;
@@ -56,8 +57,6 @@ namespace JalmeNo.ViewModel
             parametros.Month = periodoSeleccionado.Month.ToString("0#");
             parametros.Year = periodoSeleccionado.Year;
             parametros.PathFileName = PathFileName;
-            // Throws if no request type was chosen, since TipoSolicitud is read without a null
-            // check.
             parametros.TipoSolicitudEnvio = TipoSolicitud.Tipo;
             parametros.ClaveTipoSolicitudEnvio = TipoSolicitud.Clave;
             parametros.Tramite = Tramite;
@@ -71,6 +70,25 @@ namespace JalmeNo.ViewModel
 
         public string Tramite { get; set; }
 
-        public string PathFileName { get; set; }
+        private string pathFileName;
+        public string PathFileName
+        {
+            get { return pathFileName; }
+            set
+            {
+                if (value != pathFileName)
+                {
+                    pathFileName = value;
+                    notify("PathFileName");
+                }
+            }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+        public void notify(string propertyName)
+        {
+            if (PropertyChanged != null)
+                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+        }
     }
 }
