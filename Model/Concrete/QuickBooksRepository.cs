@@ -26,11 +26,11 @@ namespace Model.Concrete
         };
 
         /// <summary>
-        /// Every account of the company, with no SAT code.
+        /// Every account of the company, the inactive ones too, with no SAT code.
         /// </summary>
         public List<CuentaAgrupada> getCuentas()
         {
-            return query(new XElement("AccountQueryRq")).Select(a => new CuentaAgrupada()
+            return query(new XElement("AccountQueryRq", new XElement("ActiveStatus", "All"))).Select(a => new CuentaAgrupada()
             {
                 ListId = (string)a.Element("ListID"),
                 AccountNumber = (string)a.Element("AccountNumber") ?? "",
@@ -58,7 +58,7 @@ namespace Model.Concrete
                 .Where(t => tipoPoliza == null || t.Key == tipoPoliza)
                 .Select(t => new XElement(t.Value + "QueryRq", filtro, new XElement("IncludeLineItems", "true")))
                 .ToList();
-            requests.Add(new XElement("AccountQueryRq"));
+            requests.Add(new XElement("AccountQueryRq", new XElement("ActiveStatus", "All")));
 
             var rets = query(requests.ToArray());
             var cuentas = rets.Where(r => r.Name.LocalName == "AccountRet")

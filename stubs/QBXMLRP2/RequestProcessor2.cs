@@ -2,7 +2,8 @@
 // QuickBooks is a host program and is not rebuilt. The "company" is an XML file of qbXML ...Ret
 // elements (AccountRet, DepositRet, CheckRet, JournalEntryRet), named by the session's qbFile or,
 // when that is empty (the company open in QuickBooks), by the variable QB_COMPANY_FILE. Each
-// XQueryRq of a request is answered with the file's XRet elements that pass its TxnDateRangeFilter.
+// XQueryRq of a request is answered with the file's XRet elements that pass its TxnDateRangeFilter
+// and, as QuickBooks does, its ActiveStatus (ActiveOnly when absent, InactiveOnly or All).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -57,10 +58,13 @@ namespace QBXMLRP2Lib
                 var filtro = rq.Element("TxnDateRangeFilter");
                 DateTime desde = fecha(filtro?.Element("FromTxnDate"), DateTime.MinValue);
                 DateTime hasta = fecha(filtro?.Element("ToTxnDate"), DateTime.MaxValue);
+                string estado = (string)rq.Element("ActiveStatus") ?? "ActiveOnly";
 
-                // A list element (an account) has no TxnDate and always passes.
+                // A list element (an account) has no TxnDate and passes the dates; a transaction
+                // has no IsActive and counts as active.
                 var rets = company.Elements(nombre + "Ret")
                     .Where(r => fecha(r.Element("TxnDate"), desde) >= desde && fecha(r.Element("TxnDate"), desde) <= hasta)
+                    .Where(r => estado == "All" || ((bool?)r.Element("IsActive") ?? true) == (estado == "ActiveOnly"))
                     .ToList();
 
                 respuestas.Add(new XElement(nombre + "QueryRs",

@@ -19,7 +19,7 @@ namespace JalmeNo.Tests
         public const string Rfc = "EMP010101AB1";
         private readonly string carpeta = Path.Combine(Path.GetTempPath(), "jalmeno-" + Guid.NewGuid().ToString("N"));
 
-        // Accounts Bancos > Caja chica > Fondo, Proveedores, Ingresos, Gastos; a journal entry in
+        // Accounts Bancos > Caja chica > Fondo, Proveedores, Ingresos, Gastos (inactive); a journal entry in
         // January, a deposit, a check and a journal entry in February, a deposit in March.
         public const string Compania = @"<QBCompany>
   <AccountRet><ListID>B</ListID><FullName>Bancos</FullName><Sublevel>0</Sublevel><AccountType>Bank</AccountType><AccountNumber>1020</AccountNumber><IsActive>true</IsActive><TimeCreated>2026-01-01T00:00:00</TimeCreated></AccountRet>
@@ -27,7 +27,7 @@ namespace JalmeNo.Tests
   <AccountRet><ListID>B11</ListID><FullName>Bancos:Caja chica:Fondo</FullName><ParentRef><ListID>B1</ListID></ParentRef><Sublevel>2</Sublevel><AccountType>Bank</AccountType><AccountNumber>1020-01-01</AccountNumber></AccountRet>
   <AccountRet><ListID>P</ListID><FullName>Proveedores</FullName><Sublevel>0</Sublevel><AccountType>AccountsPayable</AccountType><AccountNumber>2010</AccountNumber></AccountRet>
   <AccountRet><ListID>I</ListID><FullName>Ingresos</FullName><Sublevel>0</Sublevel><AccountType>Income</AccountType><AccountNumber>4010</AccountNumber></AccountRet>
-  <AccountRet><ListID>G</ListID><FullName>Gastos</FullName><Sublevel>0</Sublevel><AccountType>Expense</AccountType><AccountNumber>6010</AccountNumber></AccountRet>
+  <AccountRet><ListID>G</ListID><FullName>Gastos</FullName><Sublevel>0</Sublevel><AccountType>Expense</AccountType><AccountNumber>6010</AccountNumber><IsActive>false</IsActive></AccountRet>
   <JournalEntryRet><TxnID>T1</TxnID><TxnDate>2026-01-05</TxnDate><RefNumber>D-1</RefNumber>
     <JournalDebitLine><AccountRef><ListID>B1</ListID><FullName>Bancos:Caja chica</FullName></AccountRef><Amount>1000.00</Amount></JournalDebitLine>
     <JournalCreditLine><AccountRef><ListID>I</ListID><FullName>Ingresos</FullName></AccountRef><Amount>1000.00</Amount></JournalCreditLine></JournalEntryRet>
