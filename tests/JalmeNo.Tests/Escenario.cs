@@ -19,8 +19,8 @@ namespace JalmeNo.Tests
         public const string Rfc = "EMP010101AB1";
         private readonly string carpeta = Path.Combine(Path.GetTempPath(), "jalmeno-" + Guid.NewGuid().ToString("N"));
 
-        // Accounts Bancos > Caja chica > Fondo, Proveedores, Ingresos, Gastos (inactive); a journal entry in
-        // January, a deposit, a check and a journal entry in February, a deposit in March.
+        // Accounts Bancos > Caja chica > Fondo, Proveedores, Ingresos, Gastos (inactive); a journal
+        // entry in January, a deposit, a check and a journal entry in February, a deposit in March.
         public const string Compania = @"<QBCompany>
   <AccountRet><ListID>B</ListID><FullName>Bancos</FullName><Sublevel>0</Sublevel><AccountType>Bank</AccountType><AccountNumber>1020</AccountNumber><IsActive>true</IsActive><TimeCreated>2026-01-01T00:00:00</TimeCreated></AccountRet>
   <AccountRet><ListID>B1</ListID><FullName>Bancos:Caja chica</FullName><ParentRef><ListID>B</ListID></ParentRef><Sublevel>1</Sublevel><AccountType>Bank</AccountType><AccountNumber>1020-01</AccountNumber></AccountRet>
