@@ -8,6 +8,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows;
 using System.Windows.Input;
 
 namespace JalmeNo.ViewModel
@@ -173,6 +174,10 @@ namespace JalmeNo.ViewModel
                     {
                         Process.Start(parameters.PathFileName);
                     }
+                    else
+                    {
+                        MessageBox.Show("Error al generar reporte", "Galteto", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    }
                 }, _uiContext);
             }
         }
@@ -242,6 +247,9 @@ namespace JalmeNo.ViewModel
                 IsLoading = false;
                 this.Balanza.Clear();
                 balanza.ForEach(b => this.Balanza.Add(b));
+                // A failed load leaves the grid empty and says why.
+                if (t.IsFaulted)
+                    MessageBox.Show(t.Exception.InnerException.Message, "Galteto", MessageBoxButton.OK, MessageBoxImage.Warning);
             }, _uiContext);
         }
 

@@ -10,6 +10,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows;
 using System.Windows.Input;
 
 namespace JalmeNo.ViewModel
@@ -40,7 +41,7 @@ namespace JalmeNo.ViewModel
             var scheduler = TaskScheduler.FromCurrentSynchronizationContext();
             string rfc = Session.EmpresaSeleccionada?.Rfc ?? "";
 
-            // The cache is cleared up front, so filtering before the load finishes works on null.
+            // The cache is cleared up front, so filtering before the load finishes finds nothing.
             cacheCuentasAgrupadas = null;
             // Results go into a new collection filled on the worker thread and swapped in on the
             // UI thread, because the bound collection must not be touched from the worker.
@@ -60,6 +61,9 @@ namespace JalmeNo.ViewModel
                 // list.
                 CuentasAgurapadas = newCuentasAgrupadas;
                 IsLoading = false;
+                // A failed load leaves the list empty and says why.
+                if (t.IsFaulted)
+                    MessageBox.Show(t.Exception.InnerException.Message, "Galteto", MessageBoxButton.OK, MessageBoxImage.Warning);
             }, scheduler);
         }
         #endregion
@@ -120,6 +124,10 @@ namespace JalmeNo.ViewModel
                             // build returns true.
                             Process.Start(parameters.PathFileName);
                         }
+                        else
+                        {
+                            MessageBox.Show("Error al generar reporte", "Galteto", MessageBoxButton.OK, MessageBoxImage.Warning);
+                        }
                     }, scheduler);
             }
         }
@@ -149,8 +157,8 @@ namespace JalmeNo.ViewModel
             if (txtToFilter.Length >= 3)
             {
                 // The match is a case-insensitive substring search on FullName or AccountSat.
-                var cuentasFiltradas = cacheCuentasAgrupadas.Where(c => c.FullName.ToLower().Contains(txtToFilter.ToLower()) || c.AccountSat.ToLower().Contains(txtToFilter.ToLower()));
-                this.refreshCuentas(cuentasFiltradas.ToList());
+                var cuentasFiltradas = cacheCuentasAgrupadas?.Where(c => c.FullName.ToLower().Contains(txtToFilter.ToLower()) || c.AccountSat.ToLower().Contains(txtToFilter.ToLower()));
+                this.refreshCuentas(cuentasFiltradas?.ToList());
             }
         }
 

@@ -60,18 +60,23 @@ namespace JalmeNo.ViewModel
         }
         private void saveEmpresa()
         {
-            // SaveSuccess is invoked without checking the controller's result, so the success
-            // message appears even when saving fails.
+            // SaveSuccess, with its success message, is invoked only when the controller saved.
             var success = controller.save(this.Empresa);
-            this.SuccessMsg = Resources.ResourceManager.GetString("MensajeGuardarEmpresa");
-            this.SaveSuccess();
+            if (success)
+            {
+                this.SuccessMsg = Resources.ResourceManager.GetString("MensajeGuardarEmpresa");
+                this.SaveSuccess();
+            }
         }
 
         private void updateEmpresa()
         {
             var success = controller.update(this.Empresa);
-            this.SuccessMsg = Resources.ResourceManager.GetString("MensajeActualizarEmpresa");
-            this.SaveSuccess();
+            if (success)
+            {
+                this.SuccessMsg = Resources.ResourceManager.GetString("MensajeActualizarEmpresa");
+                this.SaveSuccess();
+            }
         }
 
         public ICommand SaveCommand

@@ -12,6 +12,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows;
 using System.Windows.Input;
 
 namespace JalmeNo.ViewModel
@@ -251,6 +252,10 @@ namespace JalmeNo.ViewModel
                     {
                         Process.Start(parameters.PathFileName);
                     }
+                    else
+                    {
+                        MessageBox.Show("Error al generar reporte", "Galteto", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    }
                 }, taskScheduler);
             }
         }
@@ -300,6 +305,9 @@ namespace JalmeNo.ViewModel
                 registros.ForEach(r => Polizas.Add(r));
 
                 IsLoading = false;
+                // A failed query leaves the grid empty and says why.
+                if (t.IsFaulted)
+                    MessageBox.Show(t.Exception.InnerException.Message, "Galteto", MessageBoxButton.OK, MessageBoxImage.Warning);
             }, taskScheduler);
         }
 

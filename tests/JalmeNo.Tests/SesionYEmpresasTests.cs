@@ -28,8 +28,14 @@ namespace JalmeNo.Tests
             var empresas = lista.Empresas;
 
             // As DialogEmpresa saves, then WindowEmpresa reloads the list it shows.
-            var nueva = new Empresa() { Rfc = "NUE020202XY9", Nombre = "Nueva" };
-            Assert.True(EmpresaController.getInstance().save(nueva));
+            var dialogo = new VMDialogEmpresa();
+            dialogo.Empresa.Rfc = "NUE020202XY9";
+            dialogo.Empresa.Nombre = "Nueva";
+            string mensaje = null;
+            dialogo.SaveSuccess = () => mensaje = dialogo.SuccessMsg;
+            dialogo.SaveCommand.Execute(null);
+            Assert.Equal("La empresa se guardó con éxito", mensaje);
+            var nueva = dialogo.Empresa;
             lista.initEmpresas();
             Assert.Same(empresas, lista.Empresas);
             Assert.Contains(empresas, e => e.Rfc == "NUE020202XY9" && e.Nombre == "Nueva");
@@ -43,6 +49,11 @@ namespace JalmeNo.Tests
             Assert.True(lista.deleteEmpresa(empresas.Single(e => e.Id == nueva.Id)));
             Assert.DoesNotContain(empresas, e => e.Id == nueva.Id);
             Assert.DoesNotContain(EmpresaController.getInstance().getAll(), e => e.Id == nueva.Id);
+
+            // A company deleted meanwhile is not updated, and its dialog does not say it was.
+            var edicion = new VMDialogEmpresa(nueva);
+            edicion.SaveSuccess = () => Assert.Fail(edicion.SuccessMsg);
+            edicion.SaveCommand.Execute(null);
         }
     }
 }
