@@ -59,6 +59,8 @@ namespace JalmeNo.ViewModel
                     // Any code other than "N" shows the modification date field. This throws if
                     // the selection is set to null.
                     this.FechaModificacionIsVisible = !tipoEnvioSeleccionado.Codigo.Equals("N");
+                    // The type code is part of the file name too.
+                    setPathSaveFile();
                 }
             }
         }

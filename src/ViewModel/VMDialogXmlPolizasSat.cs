@@ -37,7 +37,7 @@ namespace JalmeNo.ViewModel
             string rfc = Session.EmpresaSeleccionada?.Rfc??"";
 
             // Name is RFC, request type, two-digit month and "CT", e.g. month 3 gives
-            // "...03CT.xml". The type part is the preselected type's.
+            // "...03CT.xml". The type part is the chosen type's.
             string fileName = $"{rfc}{TipoSolicitud?.Tipo ?? default(TipoSolicitudEnvioPoliza)}{periodoSeleccionado.Month.ToString("0#")}CT.xml";
 
             PathFileName = Path.Combine(desktopFolder, fileName);
@@ -64,7 +64,17 @@ namespace JalmeNo.ViewModel
             return parametros;
         }
 
-        public ItemTipoSolicitudEnvioPoliza TipoSolicitud { get; set; }
+        private ItemTipoSolicitudEnvioPoliza tipoSolicitud;
+        public ItemTipoSolicitudEnvioPoliza TipoSolicitud
+        {
+            get { return tipoSolicitud; }
+            set
+            {
+                tipoSolicitud = value;
+                // The type is part of the file name, so the path is rebuilt.
+                setPathSaveFile();
+            }
+        }
 
         public List<ItemTipoSolicitudEnvioPoliza> TiposSolicitud { get; set; }
 

@@ -167,8 +167,11 @@ namespace JalmeNo.ViewModel
                 }
 
                 relacionados?.ForEach(c => CfdisSeleccionados.Remove(c));
-                // Reloading pulls the newly saved links into the linked totals.
+                // Reloading pulls the newly saved links into the linked totals; the failed ones
+                // are kept as the selection that prepare starts afresh.
+                var pendientes = CfdisSeleccionados;
                 prepare(poliza);
+                CfdisSeleccionados = pendientes;
                 UpdateLabelsSeleccionados();
             }
         }

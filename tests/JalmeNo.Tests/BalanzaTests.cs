@@ -121,6 +121,8 @@ namespace JalmeNo.Tests
 
             dialogo.TipoEnvioSeleccionado = dialogo.TiposEnvio.Single(t => t.Codigo == "C");
             Assert.True(dialogo.FechaModificacionIsVisible);
+            Assert.EndsWith(Rfc + "202602BC.xml", dialogo.PathFileName);
+            dialogo.PathFileName = archivo("complementaria.xml");
             dialogo.FechaModificacion = new System.DateTime(2026, 3, 15);
             parametros = dialogo.getParametros();
             parametros.Balanza = balanza;

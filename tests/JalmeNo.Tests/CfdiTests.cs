@@ -193,6 +193,7 @@ namespace JalmeNo.Tests
             Assert.DoesNotContain(polizas["T4"].Descendants(), e => e.Name != ns + "Transaccion");
 
             dialogo.TipoSolicitud = dialogo.TiposSolicitud.Single(t => t.Clave == "DE");
+            dialogo.PathFileName = archivo("polizas-de.xml");
             parametros = dialogo.getParametros();
             parametros.Polizas = new List<RegistroPoliza>();
             Assert.True(controller().printReportXml(parametros));
