@@ -24,6 +24,7 @@ namespace JalmeNo.Polizas
         {
             // A new view model is created on each Loaded, replacing any earlier one and its state.
             viewModel = new VMDialogDatosPoliza(poliza);
+            viewModel.SaveError = () => MessageBox.Show("Error al guardar los datos de la póliza", "Galteto", MessageBoxButton.OK, MessageBoxImage.Warning);
             this.DataContext = viewModel;
         }
     }

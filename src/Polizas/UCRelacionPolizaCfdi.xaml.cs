@@ -34,8 +34,10 @@ namespace JalmeNo.Polizas
 
         private void UCRelacionPolizaCfdi_Loaded(object sender, RoutedEventArgs e)
         {
-            // A new invoice list control is built on every Loaded and added to the panel below, so
-            // each reload of this control adds another copy to panelCfdis.
+            // The invoice list is built and added to the panel below on the first Loaded only; a
+            // later Loaded keeps the list and view model already wired.
+            if (viewModel != null)
+                return;
             var ucCfdisPeriodo = new UCCfdisPeriodo(MyHelpers.startMonth(periodo), false);
             VMCfdisPeriodo vm = ucCfdisPeriodo.getViewModel();
             

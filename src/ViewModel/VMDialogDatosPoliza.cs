@@ -106,7 +106,16 @@ namespace JalmeNo.ViewModel
             result = result && controller.saveOrUpdatePolizaTransaccion(transaccion);
             result = result && controller.updateDatosBancoEmpresa(empresa);
             result = result && controller.updateDatosBancoClienteVendor(cs);
+            if (!result)
+            {
+                SaveError?.Invoke();
+            }
         }
+
+        /// <summary>
+        /// Set by the view to tell the user that the data was not saved.
+        /// </summary>
+        public Action SaveError { get; set; }
 
         public ICommand SaveCommand { get => saveCommand; }
         public string Poliza { get => poliza.Referencia; }

@@ -117,6 +117,13 @@ namespace JalmeNo.Tests
             var empresa = EmpresaController.getInstance().getAll().Single(e => e.Rfc == Rfc);
             Assert.Equal(("002", "222"), (empresa.Banco, empresa.Cuenta));
             Assert.Null(DatosPolizaController.getInstane().getPolizaTransaccion(poliza("T3"), Rfc));
+
+            // With the company deleted meanwhile its bank data is not saved, and the dialog says so.
+            EmpresaController.getInstance().delete(Session.EmpresaSeleccionada);
+            var noGuardado = false;
+            diario.SaveError = () => noGuardado = true;
+            diario.SaveCommand.Execute(null);
+            Assert.True(noGuardado);
         }
 
         [Fact]
