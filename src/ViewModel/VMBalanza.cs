@@ -247,7 +247,7 @@ namespace JalmeNo.ViewModel
                 IsLoading = false;
                 this.Balanza.Clear();
                 balanza.ForEach(b => this.Balanza.Add(b));
-                // A failed load leaves the grid empty and says why.
+                // A fault in the load or in the totals is shown to the user.
                 if (t.IsFaulted)
                     MessageBox.Show(t.Exception.InnerException.Message, "Galteto", MessageBoxButton.OK, MessageBoxImage.Warning);
             }, _uiContext);
