@@ -15,7 +15,7 @@ namespace Controller
         private readonly SqlClientesVendorRepository clientesVendor = new SqlClientesVendorRepository(null);
         private readonly SqlEmpresaRepository empresas = new SqlEmpresaRepository(null);
 
-        public static DatosPolizaController getInstane()
+        public static DatosPolizaController getInstance()
         {
             return instance ?? (instance = new DatosPolizaController());
         }

@@ -114,7 +114,7 @@ namespace Controller
         /// </summary>
         private List<XElement> comprobantesYPagos(RegistroPoliza poliza, Empresa empresa, DateTime periodo)
         {
-            var datos = DatosPolizaController.getInstane();
+            var datos = DatosPolizaController.getInstance();
             string rfc = empresa?.Rfc ?? "";
             var transaccion = datos.getPolizaTransaccion(poliza, rfc);
             var clienteVendor = datos.getDatosClienteVendor(poliza.CustomerRefId, rfc);

@@ -31,7 +31,7 @@ namespace JalmeNo.Polizas
             // keeps dialogs out of the view model.
             viewModel.OpenFormAndSelectedFiles = openFormAndSelectedFiles;
             viewModel.QuestionDeletedCfdis = questionDeletedCfdis;
-            viewModel.DislaySavedCfdis = dislaySavedCfdis;
+            viewModel.DisplaySavedCfdis = displaySavedCfdis;
         }
 
         private void UCCfdisPeriodo_Loaded(object sender, RoutedEventArgs e)
@@ -53,7 +53,7 @@ namespace JalmeNo.Polizas
                .Equals(MessageBoxResult.Yes);
         }
 
-        private void dislaySavedCfdis(string msg)
+        private void displaySavedCfdis(string msg)
         {
             MessageBox.Show(msg, "Fenix", MessageBoxButton.OK, MessageBoxImage.Asterisk);
         }

@@ -27,7 +27,7 @@ namespace JalmeNo.ViewModel
         /// <summary>
         /// UI hooks: one shows the save result message, the other asks to confirm deletion.
         /// </summary>
-        public Action<string> DislaySavedCfdis;
+        public Action<string> DisplaySavedCfdis;
         public Func<bool> QuestionDeletedCfdis;
 
         public VMCfdisPeriodo(DateTime periodo, bool isEditMode)
@@ -145,7 +145,7 @@ namespace JalmeNo.ViewModel
                 var message = result ?
                     "Los cfdis se han guardado con éxito" : "Error al guardar cfdis";
 
-                DislaySavedCfdis?.Invoke(message);
+                DisplaySavedCfdis?.Invoke(message);
             }
         }
 

@@ -30,13 +30,13 @@ namespace JalmeNo.ViewModel
         public VMCuentas()
         {
             controller = CuentasController.getInstance();
-            this.CuentasAgurapadas = new System.Collections.ObjectModel.ObservableCollection<CuentaAgrupada>();
+            this.CuentasAgrupadas = new System.Collections.ObjectModel.ObservableCollection<CuentaAgrupada>();
             loadCuentas();
         }
 
         public void loadCuentas()
         {
-            CuentasAgurapadas.Clear();
+            CuentasAgrupadas.Clear();
 
             var scheduler = TaskScheduler.FromCurrentSynchronizationContext();
             string rfc = Session.EmpresaSeleccionada?.Rfc ?? "";
@@ -59,7 +59,7 @@ namespace JalmeNo.ViewModel
             {
                 // Swapping the instance raises a notification, so the view rebinds to the loaded
                 // list.
-                CuentasAgurapadas = newCuentasAgrupadas;
+                CuentasAgrupadas = newCuentasAgrupadas;
                 IsLoading = false;
                 // A failed load leaves the list empty and says why.
                 if (t.IsFaulted)
@@ -164,8 +164,8 @@ namespace JalmeNo.ViewModel
 
         private void refreshCuentas(List<CuentaAgrupada> cuentas)
         {
-            this.CuentasAgurapadas.Clear();
-            cuentas?.ForEach(c => this.CuentasAgurapadas.Add(c));
+            this.CuentasAgrupadas.Clear();
+            cuentas?.ForEach(c => this.CuentasAgrupadas.Add(c));
         }
         #endregion
 
@@ -192,7 +192,7 @@ namespace JalmeNo.ViewModel
 
             // The export uses the list as currently shown, so any active text filter applies. A
             // Level that is not numeric makes Int32.Parse throw.
-            parameters.Cuentas = vmSelectorNiveles.LevelAll ? this.CuentasAgurapadas.ToList() : this.CuentasAgurapadas.Where(b => Int32.Parse(b.Level) <= lv).ToList();
+            parameters.Cuentas = vmSelectorNiveles.LevelAll ? this.CuentasAgrupadas.ToList() : this.CuentasAgrupadas.Where(b => Int32.Parse(b.Level) <= lv).ToList();
             parameters.PathFileName = vmSelectorNiveles.FullPathFile;
 
             return parameters;
@@ -203,10 +203,10 @@ namespace JalmeNo.ViewModel
         public event PropertyChangedEventHandler PropertyChanged;
 
         private ObservableCollection<CuentaAgrupada> cuentasAgrupadas;
-        public ObservableCollection<CuentaAgrupada> CuentasAgurapadas
+        public ObservableCollection<CuentaAgrupada> CuentasAgrupadas
         {
             get { return this.cuentasAgrupadas; }
-            set { NotifyPropertyChangedExtension.MutateVerbose(this, ref this.cuentasAgrupadas, value, RaisePropertyChanged(), "CuentasAgurapadas"); }
+            set { NotifyPropertyChangedExtension.MutateVerbose(this, ref this.cuentasAgrupadas, value, RaisePropertyChanged(), "CuentasAgrupadas"); }
         }
 
         private bool isLoading;

@@ -22,7 +22,7 @@ namespace JalmeNo.ViewModel
         public VMDialogDatosPoliza(RegistroPoliza poliza)
         {
             this.poliza = poliza;
-            this.controller = DatosPolizaController.getInstane();
+            this.controller = DatosPolizaController.getInstance();
             saveCommand = new CommandHandler(() => saveData(), () => true);
             // Must run before any binding reads the payment flags or receipt type, since those
             // properties write into transaccion.

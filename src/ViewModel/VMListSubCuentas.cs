@@ -66,12 +66,12 @@ namespace JalmeNo.ViewModel
                     // Turning a level on first clears all the others, so only one stays set.
                     // Turning one off leaves none selected.
                     if (value)
-                        this.desseleccionar();
+                        this.deseleccionar();
                     levelAll = value;
                     notify("LevelAll");
 
                     // Filtering runs on every change, including the cascading resets done by
-                    // desseleccionar.
+                    // deseleccionar.
                     this.filtrar();
                 }
             }
@@ -86,7 +86,7 @@ namespace JalmeNo.ViewModel
                 if (!(value == level2))
                 {
                     if (value)
-                        this.desseleccionar();
+                        this.deseleccionar();
                     level2 = value;
                     notify("Level2");
 
@@ -104,7 +104,7 @@ namespace JalmeNo.ViewModel
                 if (!(value == level3))
                 {
                     if (value)
-                        this.desseleccionar();
+                        this.deseleccionar();
                     level3 = value;
                     notify("Level3");
 
@@ -122,7 +122,7 @@ namespace JalmeNo.ViewModel
                 if (!(value == level4))
                 {
                     if (value)
-                        this.desseleccionar();
+                        this.deseleccionar();
                     level4 = value;
                     notify("Level4");
 
@@ -140,7 +140,7 @@ namespace JalmeNo.ViewModel
                 if (!(value == level5))
                 {
                     if (value)
-                        this.desseleccionar();
+                        this.deseleccionar();
                     level5 = value;
                     notify("Level5");
 
@@ -158,7 +158,7 @@ namespace JalmeNo.ViewModel
                 if (!(value == level6))
                 {
                     if (value)
-                        this.desseleccionar();
+                        this.deseleccionar();
                     level6 = value;
                     notify("Level6");
 
@@ -171,7 +171,7 @@ namespace JalmeNo.ViewModel
         /// Each reset goes through its setter, so this raises notifications and filters again for
         /// every flag that was on.
         /// </summary>
-        private void desseleccionar()
+        private void deseleccionar()
         {
             LevelAll = false;
             Level2 = false;

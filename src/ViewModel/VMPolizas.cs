@@ -293,10 +293,10 @@ namespace JalmeNo.ViewModel
             {
                 // The range covers the whole month of Fecha. For example, any day in March gives
                 // the start and end of March.
-                DateTime starDate = MyHelpers.startMonth(Fecha);
+                DateTime startDate = MyHelpers.startMonth(Fecha);
                 DateTime endDate = MyHelpers.endMonth(Fecha);
 
-                registros = controller.getBy(starDate, endDate, itemTipoPoliza.TipoPoliza).ToList();
+                registros = controller.getBy(startDate, endDate, itemTipoPoliza.TipoPoliza).ToList();
 
             }).ContinueWith(t =>
             {

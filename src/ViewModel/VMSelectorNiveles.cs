@@ -95,7 +95,7 @@ namespace JalmeNo.ViewModel
         /// Clears every level flag so only one level can be selected. Each setter calls this before
         /// it stores its own true value.
         /// </summary>
-        private void desseleccionar()
+        private void deseleccionar()
         {
             LevelAll = false;
             Level1 = false;
@@ -122,9 +122,9 @@ namespace JalmeNo.ViewModel
                 {
                     if (value)
                     {
-                        // This must run before the field is assigned, or desseleccionar would
+                        // This must run before the field is assigned, or deseleccionar would
                         // reset the value just chosen.
-                        desseleccionar();
+                        deseleccionar();
                     }
 
                     levelAll = value;
@@ -145,7 +145,7 @@ namespace JalmeNo.ViewModel
                 {
                     if (value)
                     {
-                        desseleccionar();
+                        deseleccionar();
                     }
 
                     level1 = value;
@@ -166,7 +166,7 @@ namespace JalmeNo.ViewModel
                 {
                     if (value)
                     {
-                        desseleccionar();
+                        deseleccionar();
                     }
 
                     level2 = value;
@@ -187,7 +187,7 @@ namespace JalmeNo.ViewModel
                 {
                     if (value)
                     {
-                        desseleccionar();
+                        deseleccionar();
                     }
 
                     level3 = value;
@@ -208,7 +208,7 @@ namespace JalmeNo.ViewModel
                 {
                     if (value)
                     {
-                        desseleccionar();
+                        deseleccionar();
                     }
 
                     level4 = value;
@@ -229,7 +229,7 @@ namespace JalmeNo.ViewModel
                 {
                     if (value)
                     {
-                        desseleccionar();
+                        deseleccionar();
                     }
 
                     level5 = value;
@@ -250,7 +250,7 @@ namespace JalmeNo.ViewModel
                 {
                     if (value)
                     {
-                        desseleccionar();
+                        deseleccionar();
                     }
 
                     level6 = value;

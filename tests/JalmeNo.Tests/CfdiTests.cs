@@ -116,7 +116,7 @@ namespace JalmeNo.Tests
             diario.SaveCommand.Execute(null);
             var empresa = EmpresaController.getInstance().getAll().Single(e => e.Rfc == Rfc);
             Assert.Equal(("002", "222"), (empresa.Banco, empresa.Cuenta));
-            Assert.Null(DatosPolizaController.getInstane().getPolizaTransaccion(poliza("T3"), Rfc));
+            Assert.Null(DatosPolizaController.getInstance().getPolizaTransaccion(poliza("T3"), Rfc));
 
             // With the company deleted meanwhile its bank data is not saved, and the dialog says so.
             EmpresaController.getInstance().delete(Session.EmpresaSeleccionada);
