@@ -32,8 +32,8 @@ namespace JalmeNo.Dialogs
         {
             if (generado)
             {
-                var x = MessageBox.Show("Reporte generado con éxito. ¿Desea abrirlo?", "Galteto", MessageBoxButton.YesNo, MessageBoxImage.Information);
-                if (x == MessageBoxResult.Yes)
+                var respuesta = MessageBox.Show("Reporte generado con éxito. ¿Desea abrirlo?", "Galteto", MessageBoxButton.YesNo, MessageBoxImage.Information);
+                if (respuesta == MessageBoxResult.Yes)
                 {
                     // Process.Start on a file path opens the report with whatever program the
                     // shell associates with its extension.

@@ -36,15 +36,15 @@ namespace JalmeNo.Empresa
         /// </summary>
         private void btnOpen_Click(object sender, RoutedEventArgs e)
         {
-            Object empresaCHKD = dgEmpresas.SelectedItem;
+            Object empresaSeleccionada = dgEmpresas.SelectedItem;
 
-            if (null != empresaCHKD)
+            if (null != empresaSeleccionada)
             {
                 MainDashboard dashboard = new MainDashboard();
 
                 // The dashboard reads the chosen company from Session, so this must be set before
                 // the window is shown.
-                Session.EmpresaSeleccionada = empresaCHKD as entities.Empresa;
+                Session.EmpresaSeleccionada = empresaSeleccionada as entities.Empresa;
 
                 // The selector closes first, so only the dashboard remains open.
                 Close();

@@ -219,15 +219,15 @@ namespace JalmeNo.ViewModel
             TaskScheduler _uiContext = TaskScheduler.FromCurrentSynchronizationContext();
             var balanza = new List<RegistroBalanza>();
             var updateBalanza = false;
-            var accounts = false;
+            var existeBalanza = false;
             
             parametros.From = global::Model.Helpers.MyHelpers.startMonth(Fecha);
             parametros.To = global::Model.Helpers.MyHelpers.endMonth(Fecha);
             // With no company selected the query runs with an empty RFC rather than failing.
             parametros.Rfc = Controller.Session.EmpresaSeleccionada?.Rfc ?? "";
-            accounts = controller.existBalanza(parametros);
+            existeBalanza = controller.existBalanza(parametros);
             IsLoading = true;
-            if (accounts)
+            if (existeBalanza)
             {
                 var isAnswerOk = QuestionToUserReplaceBalanza?.Invoke() ?? false;
                 if (isAnswerOk)
@@ -277,9 +277,9 @@ namespace JalmeNo.ViewModel
         /// The out parameter overwrites defaultValue, so a failed parse yields 0 whatever default
         /// is passed.
         /// </summary>
-        private decimal convertDecimal(string inicial, decimal defaultValue)
+        private decimal convertDecimal(string valor, decimal defaultValue)
         {
-            decimal.TryParse(inicial, out defaultValue);
+            decimal.TryParse(valor, out defaultValue);
             return defaultValue;
         }
     }

@@ -73,11 +73,10 @@ namespace JalmeNo.ViewModel
         public Action<RegistroPoliza> DisplayViewRelacionarCfdi { get; set; }
 
 
-        public ICommand ConsultarBalanzaCommand
+        public ICommand ConsultarPolizasCommand
         {
             get
             {
-                // The field is named for loading entries, but this command runs the monthly query.
                 // The command is created once and then reused.
                 return cargarPolizasCommand ?? (cargarPolizasCommand = new CommandHandler(() => consultarPolizas(), () => CanExecuteConsultarPolizas));
             }

@@ -25,12 +25,11 @@ namespace JalmeNo.ViewModel
             // tipoReporte must be set first, because the file extension comes from it.
             FullPathFile = getFullPathFile();
 
-            // This loads the entry report types, despite the name of the method. The first type is
-            // preselected.
-            loadTiposReporteBalanza();
+            // This loads the entry report types. The first type is preselected.
+            loadTiposReportePoliza();
         }
 
-        private void loadTiposReporteBalanza()
+        private void loadTiposReportePoliza()
         {
             List<ItemTipoReportePoliza> list = FactoryTiposReportePoliza.getTipos();
 

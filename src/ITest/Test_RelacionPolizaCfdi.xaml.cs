@@ -10,17 +10,17 @@ using System.Windows.Documents;
 namespace JalmeNo.ITest
 {
     /// <summary>
-    /// Interaction logic for TestRelacionPoliza_Cfdi.xaml
+    /// Interaction logic for Test_RelacionPolizaCfdi.xaml
     /// </summary>
-    public partial class TestRelacionPoliza_Cfdi : Window
+    public partial class Test_RelacionPolizaCfdi : Window
     {
-        public TestRelacionPoliza_Cfdi()
+        public Test_RelacionPolizaCfdi()
         {
             InitializeComponent();
-            this.Loaded += TestRelacionPoliza_Cfdi_Loaded;
+            this.Loaded += Test_RelacionPolizaCfdi_Loaded;
         }
 
-        private void TestRelacionPoliza_Cfdi_Loaded(object sender, RoutedEventArgs e)
+        private void Test_RelacionPolizaCfdi_Loaded(object sender, RoutedEventArgs e)
         {
             // Three sample entries with increasing times within the current period; the list order
             // is the order the control receives, and the first one is prepared.
