@@ -26,7 +26,7 @@ namespace JalmeNo.ITest
         {
             // The repository is given a null connection, so the company lookup depends entirely on
             // how SqlEmpresaRepository handles it.
-            SqlEmpresaRepository repository = new SqlEmpresaRepository((ISqlConnectionDB)null);
+            SqlEmpresaRepository repository = new SqlEmpresaRepository(null);
             // If no company has this Rfc, FirstOrDefault returns null and the session company is
             // left null.
             global::Model.Entities.Empresa empresa  = repository.getEmpresas().ToList().Where (em => em.Rfc == "AAAAAAAAAAAAA").FirstOrDefault();

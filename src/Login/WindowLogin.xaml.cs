@@ -97,8 +97,8 @@ namespace JalmeNo.Login
             // The control is rebuilt instead of updated so that its text is loaded again under the
             // new culture.
             ucLogin = new UCLogin(viewModel);
-            ucLogin.IniciarSesion = new Action(iniciarSesion);
-            ucLogin.CambiarIdioma = new Action<string>(cambiarIdioma);
+            ucLogin.IniciarSesion = iniciarSesion;
+            ucLogin.CambiarIdioma = cambiarIdioma;
 
 
              this.mainGrid.Children.Clear();

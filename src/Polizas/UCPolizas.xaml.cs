@@ -39,8 +39,8 @@ namespace JalmeNo.Polizas
 
                 // The view model opens dialogs through these delegates instead of creating windows
                 // itself; they must be set before any command that invokes them runs.
-                viewModel.DisplayViewCargarCfdi = new Action(displayViewCargarCfdi);
-                viewModel.DisplayViewRelacionarCfdi = new Action<RegistroPoliza>(displayViewRelacionarPolizaConCfdi);
+                viewModel.DisplayViewCargarCfdi = displayViewCargarCfdi;
+                viewModel.DisplayViewRelacionarCfdi = displayViewRelacionarPolizaConCfdi;
             }
 
             this.DataContext = viewModel;

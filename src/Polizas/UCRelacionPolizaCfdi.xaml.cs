@@ -46,8 +46,8 @@ namespace JalmeNo.Polizas
                 viewModel = new VMRelacionPolizaCfdi(polizas, periodo);
                 // The two view models are wired in both directions: this one marks invoices in the
                 // list, and the list reports selection changes back here.
-                viewModel.MarkAsSelected = new Action<Cfdi>(vm.markAsSelected);
-                vm.SelectionChanged = new Action<VMCfdiPeriodo>(viewModel.SelectionChanged);
+                viewModel.MarkAsSelected = vm.markAsSelected;
+                vm.SelectionChanged = viewModel.SelectionChanged;
                 // Moving to another póliza clears the marks and checks left by the one before.
                 viewModel.PropertyChanged += (s, args) =>
                 {

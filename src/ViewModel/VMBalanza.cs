@@ -113,8 +113,7 @@ namespace JalmeNo.ViewModel
         public bool generarReporteXml(ParametrosReporteBalanza parametros)
         {
             parametros.Balanza = this.Balanza.ToList();
-            var success = controller.printReportXml(parametros);
-            return success;
+            return controller.printReportXml(parametros);
         }
 
         /// <summary>
@@ -130,8 +129,7 @@ namespace JalmeNo.ViewModel
             MaterialDesignThemes.Wpf.DialogHost.Show(selectorNiveles, 
                 (s, args)=> 
                 {
-                    var vmSelectorNiveles = selectorNiveles.ViewModel;   
-                    generarReporteXls(vmSelectorNiveles); 
+                    generarReporteXls(selectorNiveles.ViewModel);
                 });
         }
 
@@ -142,8 +140,7 @@ namespace JalmeNo.ViewModel
             MaterialDesignThemes.Wpf.DialogHost.Show(selectorNiveles,
                 (s, args) =>
                 {
-                    var vmSelectorNiveles = selectorNiveles.ViewModel;
-                    generarReporteXls(vmSelectorNiveles);
+                    generarReporteXls(selectorNiveles.ViewModel);
                 });
         }
 
@@ -260,9 +257,6 @@ namespace JalmeNo.ViewModel
         /// </summary>
         private void setTotales(List<RegistroBalanza> balanza)
         {
-            var countA = balanza.Where(b => b.Naturaleza.Equals("")).Count();
-            var countB = balanza.Where(b => b.Naturaleza.Equals("A")).Count();
-            var countC = balanza.Where(b => b.Naturaleza.Equals("B")).Count();
             var balanzaCapitulos = balanza.Where(b =>
                     b.Level.Equals("1") &&
                     (b.Naturaleza.Equals("A") || b.Naturaleza.Equals("B"))).ToList();

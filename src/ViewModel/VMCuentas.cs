@@ -39,7 +39,6 @@ namespace JalmeNo.ViewModel
             CuentasAgrupadas.Clear();
 
             var scheduler = TaskScheduler.FromCurrentSynchronizationContext();
-            string rfc = Session.EmpresaSeleccionada?.Rfc ?? "";
 
             // The cache is cleared up front, so filtering before the load finishes finds nothing.
             cacheCuentasAgrupadas = null;
@@ -71,15 +70,14 @@ namespace JalmeNo.ViewModel
         #region Events Control
         public bool generarReporteXml(ParametrosReporteCuentas parametros)
         {
-            bool isBuild = controller.printReportXml(parametros);
-            return isBuild;
+            return controller.printReportXml(parametros);
         }
 
         public void buildReportePdf()
         {
             SelectorNiveles selectorNiveles = new SelectorNiveles(TipoReporte.Pdf, SubsistemaAplicacion.Cuentas);
 
-            var dialogHosting = MaterialDesignThemes.Wpf.DialogHost.Show(selectorNiveles, (object s, MaterialDesignThemes.Wpf.DialogClosingEventArgs args) =>
+            MaterialDesignThemes.Wpf.DialogHost.Show(selectorNiveles, (object s, MaterialDesignThemes.Wpf.DialogClosingEventArgs args) =>
             {
                 // The PDF and Excel flows both go through generarReporteXls. The report type
                 // travels inside the selector dialog.
@@ -91,7 +89,7 @@ namespace JalmeNo.ViewModel
         {
             SelectorNiveles selectorNiveles = new SelectorNiveles(TipoReporte.Excel, SubsistemaAplicacion.Cuentas);
 
-            var dialogHosting = MaterialDesignThemes.Wpf.DialogHost.Show(selectorNiveles, (object s, MaterialDesignThemes.Wpf.DialogClosingEventArgs args) =>
+            MaterialDesignThemes.Wpf.DialogHost.Show(selectorNiveles, (object s, MaterialDesignThemes.Wpf.DialogClosingEventArgs args) =>
             {
                 this.generarReporteXls(selectorNiveles.ViewModel);
             });

@@ -65,16 +65,14 @@ namespace JalmeNo.ViewModel
         {
             get
             {
-                var compania = Controller.Session.EmpresaSeleccionada?.Nombre ?? "S/N";
-                return compania;
+                return Controller.Session.EmpresaSeleccionada?.Nombre ?? "S/N";
             }
         }
         public string Usuario
         {
             get
             {
-                var usuario = Controller.Session.Usuario?.UserName ?? "S/N";
-                return usuario;
+                return Controller.Session.Usuario?.UserName ?? "S/N";
             }
         }
     }

@@ -42,8 +42,7 @@ namespace JalmeNo.ViewModel
             var nombreArchivoQB = Path.GetFileName(pathQB);
             if (nombreArchivoQB.Contains("."))
             {
-                var splitt = nombreArchivoQB.Split(new char[] { '.' });
-                nombreArchivoQB = splitt.ToList().FirstOrDefault();
+                nombreArchivoQB = nombreArchivoQB.Split('.').FirstOrDefault();
             }
             this.Empresa.Nombre = nombreArchivoQB;
         }
@@ -105,8 +104,7 @@ namespace JalmeNo.ViewModel
         {
             get
             {
-                var isSave = tipoDialog.Equals(TipoDialog.Save);
-                return isSave;
+                return tipoDialog.Equals(TipoDialog.Save);
             }
         }
         public Empresa Empresa { get; set; }

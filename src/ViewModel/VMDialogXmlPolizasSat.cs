@@ -45,9 +45,8 @@ namespace JalmeNo.ViewModel
 
         public bool isValid(out string error)
         {
-            bool result = true;
             error = "";
-            return result;
+            return true;
         }
 
         public ParametrosReportePolizas getParametros()

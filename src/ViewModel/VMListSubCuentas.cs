@@ -47,8 +47,6 @@ namespace JalmeNo.ViewModel
 
         private void loadSubCuentas()
         {
-            string rfc = Session.EmpresaSeleccionada?.Rfc;
-
             this.SubCuentas.Clear();
             this.cacheSubcuentas = controller.getCuentasHijasBy(cuentaPadre.ListId).ToList();
             refreshSubCuentas(cacheSubcuentas);

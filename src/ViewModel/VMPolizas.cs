@@ -189,9 +189,7 @@ namespace JalmeNo.ViewModel
         {
             parametros.Polizas = this.Polizas.ToList();
 
-            var result = controller.printReportXml(parametros);
-
-            return result;
+            return controller.printReportXml(parametros);
         }
 
         /// <summary>

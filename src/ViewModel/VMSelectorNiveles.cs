@@ -62,9 +62,7 @@ namespace JalmeNo.ViewModel
             string filenameFormat = string.Format("{0}{1}", file, extension);
             // Fixed name on the desktop, for example Desktop\ReporteBalanza.xlsx. The previous
             // file with that name gets overwritten.
-            string pathFile = System.IO.Path.Combine(desktopPath.ToString(), filenameFormat);
-
-            return pathFile;
+            return System.IO.Path.Combine(desktopPath, filenameFormat);
         }
 
         /// <summary>

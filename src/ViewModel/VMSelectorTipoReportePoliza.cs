@@ -49,9 +49,7 @@ namespace JalmeNo.ViewModel
             string extension = tipoReporte.Equals(TipoReporte.Excel) ? ".xlsx" : ".pdf";
 
             string filenameFormat = string.Format("{0}{1}", file, extension);
-            string pathFile = System.IO.Path.Combine(desktopPath.ToString(), filenameFormat);
-
-            return pathFile;
+            return System.IO.Path.Combine(desktopPath, filenameFormat);
         }
 
         public void notify(string propertyName)
